@@ -1,5 +1,4 @@
 using System;
-using System.Extensions;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using ElipticCurveX509Certificates;
@@ -30,7 +29,7 @@ namespace CrossPlatformProtectedData
 		{
 			if(!TryLoadCert(out X509Certificate2 cert))
 			{
-				cert = elipticCurveX509CertificateGenerator.Create(SupportedAlgorithms.ECDiffieHellman_P521_2K_SHA512, CN, TimeSpan.FromDays(ProtectedDataCertificateLifespanDays));
+				cert = elipticCurveX509CertificateGenerator.Create(SupportedAlgorithms.ECDH_521, CN, TimeSpan.FromDays(ProtectedDataCertificateLifespanDays));
 				using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
 				{
 					store.Open(OpenFlags.ReadWrite);

@@ -31,6 +31,9 @@ namespace SecureArrays
             // string or char array holds the decoded text.
             int charCount = Encoding.GetCharCount(Buffer);
             var decoded = new SecureArray<char>(charCount);
+            // An empty Buffer gives charCount 0 and an empty result.
+            if (charCount == 0)
+                return decoded;
             fixed (byte* pBytesBuffer = Buffer)
             {
                 // Both buffers stay pinned while decoding so the pointer overload writes straight
@@ -38,7 +41,6 @@ namespace SecureArrays
                 fixed (char*  pCharBuffer = decoded.Buffer)
                 {
 #pragma warning disable S3247 // Duplicate casts should not be made
-                    // An empty Buffer gives charCount 0 and an empty result.
                     Encoding.GetChars(pBytesBuffer, Buffer.Length, pCharBuffer, charCount);
 #pragma warning restore S3247 // Duplicate casts should not be made
                 }
