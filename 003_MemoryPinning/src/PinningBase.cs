@@ -31,7 +31,7 @@ namespace MemoryPinning
 
             var t = this.pinned = pinned ?? throw new ArgumentNullException(nameof(pinned));
             if (size == 0)
-                throw new ArgumentNullException(nameof(size));
+                throw new ArgumentOutOfRangeException(nameof(size));
             this.size = size;
             this.noswap = noswap;
             ValidatedPinnedType();
@@ -71,7 +71,7 @@ namespace MemoryPinning
             get 
             {
                 if (disposedValue)
-                    throw new ObjectDisposedException(nameof(T));
+                    throw new ObjectDisposedException(GetType().FullName);
                 else
                     return pinned;
             }
