@@ -12,7 +12,7 @@ namespace MemoryPinning
     {
         private GCHandle gcHandle;
         private IntPtr pinnedPtr;
-        private UIntPtr uIntPtr;
+        private UIntPtr nativeSize;
 
         private bool disposedValue;
 
@@ -29,16 +29,16 @@ namespace MemoryPinning
             virtualLockLoader = new VirtualLockLoader();
             zeroMemoryLoader = new ZeroMemoryLoader();
 
-            var t = this.pinned = pinned ?? throw new ArgumentNullException(nameof(pinned));
+            this.pinned = pinned ?? throw new ArgumentNullException(nameof(pinned));
             if (size == 0)
                 throw new ArgumentOutOfRangeException(nameof(size));
             this.size = size;
             this.noswap = noswap;
-            ValidatedPinnedType();
+            ValidatePinnedType();
             Init();
         }
 
-        private void ValidatedPinnedType()
+        private void ValidatePinnedType()
         {
             if (pinned is Array || pinned is string)
             {
@@ -56,13 +56,13 @@ namespace MemoryPinning
         private void Init()
         {
             // The same length is used for lock, unlock and wipe, so the three ranges always match.
-            uIntPtr = new UIntPtr(size);
+            nativeSize = new UIntPtr(size);
             // Pin first, because the address read next stays valid only while the pin holds.
             gcHandle = GCHandle.Alloc(pinned, GCHandleType.Pinned);    
             pinnedPtr = gcHandle.AddrOfPinnedObject();
             if (noswap)
             {
-                virtualLockLoader.VirtualLock(pinnedPtr, uIntPtr);   
+                virtualLockLoader.VirtualLock(pinnedPtr, nativeSize);   
             }          
         }
 
@@ -86,10 +86,10 @@ namespace MemoryPinning
                     // Wipe before unlocking and before freeing the handle. Once the pin is
                     // released the GC may move the object, and these bytes would no longer be its
                     // contents.
-                    zeroMemoryLoader.ZeroMemory(pinnedPtr, uIntPtr);
+                    zeroMemoryLoader.ZeroMemory(pinnedPtr, nativeSize);
                     if (noswap)
                     {
-                        virtualLockLoader.VirtualUnlock(pinnedPtr, uIntPtr); 
+                        virtualLockLoader.VirtualUnlock(pinnedPtr, nativeSize); 
                     }
                     pinnedPtr = IntPtr.Zero;
                 }
