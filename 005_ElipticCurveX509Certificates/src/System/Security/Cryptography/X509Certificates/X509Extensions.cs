@@ -33,7 +33,7 @@ namespace System.Security.Cryptography.X509Certificates
             // an ECDSA-group CNG key is rejected here rather than converted.
             if (ecdsaKey is ECDsaCng ecdsaCng)
             {
-                if ((ecdsaKey as ECDsaCng).Key.AlgorithmGroup != CngAlgorithmGroup.ECDiffieHellman)
+                if (ecdsaCng.Key.AlgorithmGroup != CngAlgorithmGroup.ECDiffieHellman)
                 {
                     throw new InvalidOperationException($"AlgorithmGroup must be {CngAlgorithmGroup.ECDiffieHellman}");
                 }
