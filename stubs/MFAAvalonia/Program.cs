@@ -1,4 +1,4 @@
-// Stand-in for MFAAvalonia.exe, which the launcher in 006_part starts; the real program is not
+// Stand-in for MFAAvalonia.exe, which the launcher in MaaCQ starts; the real program is not
 // part of this project. It prints what the launcher handed it: working directory and runtime settings.
 using System;
 

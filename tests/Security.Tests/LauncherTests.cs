@@ -12,7 +12,7 @@ namespace Security.Tests
         {
             // This assembly runs from tests/Security.Tests/bin/<Configuration>/net10.0/.
             var testBin = new DirectoryInfo(AppContext.BaseDirectory);
-            var launcherBin = Path.Combine(testBin.Parent.Parent.Parent.Parent.Parent.FullName, "006_part", "bin", testBin.Parent.Name, "net48");
+            var launcherBin = Path.Combine(testBin.Parent.Parent.Parent.Parent.Parent.FullName, "MaaCQ", "bin", testBin.Parent.Name, "net48");
             var folder = Directory.CreateTempSubdirectory().FullName;
             try
             {
